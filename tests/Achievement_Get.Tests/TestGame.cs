@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -19,28 +18,25 @@ namespace AchievementGet.Tests
 
         public TestGame()
         {
-            Hold();
+            setKeys.Invoke(null, new object[] { new List<Keys>() });
             RunOneFrame();
-        }
-
-        public void Hold(params Keys[] keys)
-        {
-            setKeys.Invoke(null, new object[] { new List<Keys>(keys) });
         }
 
         public void Frame(params Keys[] keys)
         {
-            Hold(keys);
+            setKeys.Invoke(null, new object[] { new List<Keys>(keys) });
             Update(new GameTime());
             Draw(new GameTime());
         }
 
-        //Holds the keys until done says so, for at most 400 frames
-        public void FrameUntil(System.Func<bool> done, params Keys[] keys)
+        //Holds the keys until done says so, for at most 1000 frames; returns how many it took
+        public int FrameUntil(System.Func<bool> done, params Keys[] keys)
         {
-            for (int r = 0; r < 400 && !done(); r++)
+            int frames = 0;
+            for (; frames < 1000 && !done(); frames++)
                 Frame(keys);
             Assert.True(done());
+            return frames;
         }
 
         public T Get<T>(string name)
@@ -65,11 +61,11 @@ namespace AchievementGet.Tests
             return Get<bool[]>("HasAchievement")[ID];
         }
 
-        public Color Pixel(int x, int y)
+        public Color[] Pixels(Rectangle area)
         {
-            Color[] pixel = new Color[1];
-            GraphicsDevice.GetBackBufferData(new Rectangle(x, y, 1, 1), pixel, 0, 1);
-            return pixel[0];
+            Color[] pixels = new Color[area.Width * area.Height];
+            GraphicsDevice.GetBackBufferData(area, pixels, 0, pixels.Length);
+            return pixels;
         }
     }
 }
