@@ -228,7 +228,7 @@ namespace AchievementGet
             tilecols[20] = 0;
             
             state = 0;
-            youAreWinre(0);
+            giveAchievement(0);
             base.Initialize();
         }
 
@@ -279,9 +279,9 @@ namespace AchievementGet
                         {
                             C = collision(PlayerX + r, PlayerY - 10, layer);
                             if (C == 5)
-                                youAreWinre(13);
+                                giveAchievement(13);
                             if (C == 17)
-                                youAreWinre(17);
+                                giveAchievement(17);
                             if (T(C & 1))
                                 break;
                         }
@@ -296,9 +296,9 @@ namespace AchievementGet
                         {
                             H = collision(PlayerX + r, PlayerY + 9, layer);
                             if (H == 5)
-                                youAreWinre(13);
+                                giveAchievement(13);
                             if (H == 17)
-                                youAreWinre(17);
+                                giveAchievement(17);
                             if (T(H & 1))
                                 break;
                         }
@@ -313,9 +313,9 @@ namespace AchievementGet
                         {
                             H = collision(PlayerX - 10, PlayerY + r, layer);
                             if (H == 5)
-                                youAreWinre(13);
+                                giveAchievement(13);
                             if (H == 17)
-                                youAreWinre(17);
+                                giveAchievement(17);
                             if (T(H & 1))
                                 break;
                         }
@@ -330,9 +330,9 @@ namespace AchievementGet
                         {
                             H = collision(PlayerX + 9, PlayerY + r, layer);
                             if (H == 5)
-                                youAreWinre(13);
+                                giveAchievement(13);
                             if (H == 17)
-                                youAreWinre(17);
+                                giveAchievement(17);
                             if (T(H & 1))
                                 break;
                         }
@@ -342,14 +342,14 @@ namespace AchievementGet
                     }
 
                     if ((input & 3) == 3 || (input & 12) == 12)
-                        youAreWinre(6);
+                        giveAchievement(6);
 
                     if (T(input & (1 | 2 | 4 | 8)))
                     {
                         moving++;
                         animSprite = (animSprite + 1) % 32;
                         if (animSprite > 8)
-                            youAreWinre(1);
+                            giveAchievement(1);
                     }
                     else
                     {
@@ -358,14 +358,14 @@ namespace AchievementGet
                     }
 
                     if (T(pressInput & 16))
-                        youAreWinre(2);
+                        giveAchievement(2);
                     if (T(pressInput & 32))
-                        youAreWinre(3);
+                        giveAchievement(3);
                     if (T(pressInput & 64))
-                        youAreWinre(4);
+                        giveAchievement(4);
                     if (T(pressInput & 128))
                     {
-                        youAreWinre(5);
+                        giveAchievement(5);
                         state = 3;
                     }
                     if ((CamX == 0) && (PlayerX > 320))
@@ -390,32 +390,32 @@ namespace AchievementGet
                     }
                     if (T(collision(PlayerX, PlayerY, layer) & 2))
                     {
-                        youAreWinre(7 + layer);
+                        giveAchievement(7 + layer);
                         layer = (layer + 1) % 2;
                     }
                     if (T(collision(PlayerX, PlayerY + 5, layer) & 1))
-                        youAreWinre(14);
+                        giveAchievement(14);
                     if (T(collision(PlayerX, PlayerY, layer) & 8))
                     {
-                        youAreWinre(9);
+                        giveAchievement(9);
                         map[PlayerX / 16, PlayerY / 16, layer] = 1;
                     }
                     if (tile(PlayerX, PlayerY, layer) == 15)
-                        youAreWinre(15);
+                        giveAchievement(15);
                     if (tile(PlayerX, PlayerY, layer) == 16)
-                        youAreWinre(16);
+                        giveAchievement(16);
                     if (tile(PlayerX, PlayerY, layer) == 1 && HasAchievement[16])
-                        youAreWinre(18);
+                        giveAchievement(18);
                     if (tile(PlayerX, PlayerY, layer) == 20)
-                        youAreWinre(19);
+                        giveAchievement(19);
                     if (tile(PlayerX, PlayerY, layer) == 19)
-                        youAreWinre(21);
+                        giveAchievement(21);
                     
                     if (ScX == 0 && ScY == 480 && layer == 1)
-                        youAreWinre(22);
+                        giveAchievement(22);
 
                     if (moving > 600)
-                        youAreWinre(20);
+                        giveAchievement(20);
                     
                     int completed = 0;
                     for (int r = 0; r < HasAchievement.Length; r++)
@@ -425,7 +425,7 @@ namespace AchievementGet
                     }
                     if (completed == HasAchievement.Length-1)
                     {
-                        youAreWinre(23);
+                        giveAchievement(23);
                         state = 4;
                     }
 
@@ -441,7 +441,7 @@ namespace AchievementGet
                         CamX = ScX;
                         state = 0;
                     }
-                    youAreWinre(12);
+                    giveAchievement(12);
                     break;
                 case 2://Scroll along the Y-Axis
                     if (CamY < ScY)
@@ -454,15 +454,15 @@ namespace AchievementGet
                         CamY = ScY;
                         state = 0;
                     }
-                    youAreWinre(12);
+                    giveAchievement(12);
                     break;
                 case 3://Pause menu
                     if (T(pressInput & 16))
-                        youAreWinre(2);
+                        giveAchievement(2);
                     if (T(pressInput & 32))
-                        youAreWinre(3);
+                        giveAchievement(3);
                     if (T(pressInput & 64))
-                        youAreWinre(4);
+                        giveAchievement(4);
                     if (T(input & 64))
                         state = 0;
                     break;
@@ -475,14 +475,14 @@ namespace AchievementGet
             counter++;
             
             if (counter > 600)
-                youAreWinre(10);
+                giveAchievement(10);
 
             if (counter > 3600)
-                youAreWinre(11);
+                giveAchievement(11);
 
             base.Update(gameTime);
         }
-        void youAreWinre(int ID)
+        void giveAchievement(int ID)
         {
             if ((((HasAchievement.Length-1) < ID) || (ID < 0)))
                 return;
