@@ -274,69 +274,69 @@ namespace AchievementGet
                 case 0://Top
                     if (T(input & 1))
                     {
-                        int C = 0;
+                        int hit = 0;
                         for (int r = -6; r < 6; r += 11)
                         {
-                            C = collision(PlayerX + r, PlayerY - 10, layer);
-                            if (C == 5)
+                            hit = collision(PlayerX + r, PlayerY - 10, layer);
+                            if (hit == 5)
                                 giveAchievement(13);
-                            if (C == 17)
+                            if (hit == 17)
                                 giveAchievement(17);
-                            if (T(C & 1))
+                            if (T(hit & 1))
                                 break;
                         }
-                        if (!T(C & 1))
+                        if (!T(hit & 1))
                             PlayerY -= 2;
                         facing = 3;
                     }
                     if (T(input & 2))
                     {
-                        int H = 0;
+                        int hit = 0;
                         for (int r = -6; r < 6; r += 11)
                         {
-                            H = collision(PlayerX + r, PlayerY + 9, layer);
-                            if (H == 5)
+                            hit = collision(PlayerX + r, PlayerY + 9, layer);
+                            if (hit == 5)
                                 giveAchievement(13);
-                            if (H == 17)
+                            if (hit == 17)
                                 giveAchievement(17);
-                            if (T(H & 1))
+                            if (T(hit & 1))
                                 break;
                         }
-                        if (!T(H & 1))
+                        if (!T(hit & 1))
                             PlayerY += 2;
                         facing = 1;
                     }
                     if (T(input & 4))
                     {
-                        int H = 0;
+                        int hit = 0;
                         for (int r = -6; r < 6; r += 11)
                         {
-                            H = collision(PlayerX - 10, PlayerY + r, layer);
-                            if (H == 5)
+                            hit = collision(PlayerX - 10, PlayerY + r, layer);
+                            if (hit == 5)
                                 giveAchievement(13);
-                            if (H == 17)
+                            if (hit == 17)
                                 giveAchievement(17);
-                            if (T(H & 1))
+                            if (T(hit & 1))
                                 break;
                         }
-                        if (!T(H & 1))
+                        if (!T(hit & 1))
                             PlayerX -= 2;
                         facing = 2;
                     }
                     if (T(input & 8))
                     {
-                        int H = 0;
+                        int hit = 0;
                         for (int r = -6; r < 6; r += 11)
                         {
-                            H = collision(PlayerX + 9, PlayerY + r, layer);
-                            if (H == 5)
+                            hit = collision(PlayerX + 9, PlayerY + r, layer);
+                            if (hit == 5)
                                 giveAchievement(13);
-                            if (H == 17)
+                            if (hit == 17)
                                 giveAchievement(17);
-                            if (T(H & 1))
+                            if (T(hit & 1))
                                 break;
                         }
-                        if (!T(H & 1))
+                        if (!T(hit & 1))
                             PlayerX += 2;
                         facing = 0;
                     }
