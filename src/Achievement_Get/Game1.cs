@@ -125,28 +125,28 @@ namespace AchievementGet
         /// </summary>
         protected override void Initialize()
         {
-            for (int y = 0; y < 40; y++)
+            for (int x = 0; x < 40; x++)
             {
-                for (int x = 0; x < 30; x++)
+                for (int y = 0; y < 30; y++)
                 {
-                    map[y, x, 0] = 1;
+                    map[x, y, 0] = 1;
                 }
             }
 
-            for (int y = 6; y < 15; y++)
+            for (int x = 6; x < 15; x++)
             {
-                for (int x = 2; x < 8; x++)
+                for (int y = 2; y < 8; y++)
                 {
-                    map[y, x, 0] = 5;
-                    map[y, x, 1] = 6;
+                    map[x, y, 0] = 5;
+                    map[x, y, 1] = 6;
                 }
             }
 
-            for (int y = 15; y < 30; y++)
+            for (int x = 15; x < 30; x++)
             {
-                for (int x = 4; x < 6; x++)
+                for (int y = 4; y < 6; y++)
                 {
-                    map[y, x, 1] = 6;
+                    map[x, y, 1] = 6;
                 }
             }
 
@@ -176,11 +176,11 @@ namespace AchievementGet
             map[10, 7, 0] = 3;
             map[10, 8, 1] = 4;
 
-            for (int y = 20; y < 40; y++)
+            for (int x = 20; x < 40; x++)
             {
-                for (int x = 15; x < 30; x++)
+                for (int y = 15; y < 30; y++)
                 {
-                    map[y, x, 0] = 16;
+                    map[x, y, 0] = 16;
                 }
             }
             map[30, 24, 0] = 17;
