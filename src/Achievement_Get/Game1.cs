@@ -205,7 +205,7 @@ namespace AchievementGet
             PlayerX = 64;
             PlayerY = 120;
 
-            for (int r = 0; r < 64; r++)
+            for (int r = 0; r < tilecols.Length; r++)
             {
                 tilecols[r] = 1;
             }
